@@ -9,10 +9,7 @@ namespace evsavia
 {
     public partial class Game1 : Microsoft.Xna.Framework.Game
     {
-        public ACT[] aact;
 
-        private int[] xna_sys_act;
-        private int[] xna_workbuf;
 
         private int[] xna_arr_enemy_kind;
         private int[] xna_arr_enemy_x;
@@ -20,6 +17,8 @@ namespace evsavia
         private int[] xna_spritedata_buf;
         private int[] k_circle_x;
         private int[] k_circle_y;
+        private int[] xna_hentaiarr;
+        private int[] bg_sprite_arr;
 
         private void asm_act_return(int actnum)
         {

@@ -10,17 +10,9 @@ namespace evsavia
     public partial class Game1 : Game
     {
         int[] se_number;
-        Texture2D[] texture;
-        public ACT[] aact;
-        int[] xna_workbuf;
         int[] xna_DrawAct;
-        int[] xna_ActControl;
-        int[] xna_spritedata_buf;
         string[] arr_grpmoji;
 
-        int[] circle_x;
-        int[] circle_y;
-        int[,] table2048x2048;
 
         void asm_act_sujilabel(int actnum)
         {
@@ -193,7 +185,7 @@ namespace evsavia
             }
 
             // The result goes to xna_workbuf[17], which sub_set_dir reads as the heading; 0 is
-            // screen up, 90 right, 180 down and 270 left.
+            // screen right, 90 down, 180 left and 270 up.
             xna_workbuf[17] = table2048x2048[c, d];
 
             // With both distances non-negative the table value is used as is; the other three
@@ -1030,16 +1022,16 @@ namespace evsavia
                             // 画像の表示
                             if (aact[i].pal > 0)
                             {
-                                spBatch.Draw(texture[k], start, srcRect, new Color(255, 0, 0, toumei), angle_rad, offset, rate, mirror, 0f);
+                                spBatch.Draw(texture[k], start, srcRect, new Color(255, 0, 0, (int)toumei), angle_rad, offset, rate, mirror, 0f);
                             }
                             else
                             if (aact[i].pal < 0)
                             {
-                                spBatch.Draw(texture[k], start, srcRect, new Color(0, 0, 255, toumei), angle_rad, offset, rate, mirror, 0f);
+                                spBatch.Draw(texture[k], start, srcRect, new Color(0, 0, 255, (int)toumei), angle_rad, offset, rate, mirror, 0f);
                             }
                             else
                             {
-                                spBatch.Draw(texture[k], start, srcRect, new Color(255, 255, 255, toumei), angle_rad, offset, rate, mirror, 0f);
+                                spBatch.Draw(texture[k], start, srcRect, new Color(255, 255, 255, (int)toumei), angle_rad, offset, rate, mirror, 0f);
                             }
                         }
 
@@ -1066,7 +1058,7 @@ namespace evsavia
 
                             spBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, yurayuraEffect);
 
-                            spBatch.Draw(texture[k], destRect, srcRect, new Color(255, 255, 255, toumei));
+                            spBatch.Draw(texture[k], destRect, srcRect, new Color(255, 255, 255, (int)toumei));
 
                             spBatch.End();
 

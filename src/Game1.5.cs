@@ -14,9 +14,9 @@ namespace evsavia
     /// </summary>
     public partial class Game1 : Microsoft.Xna.Framework.Game
     {
-		Texture2D[] texture=new Texture2D[7];		//ｔｅｘ用
-		int[]	circle_x=new int[90];
-		int[]	circle_y=new int[90];
+		Texture2D[] texture=new Texture2D[25];		//ｔｅｘ用
+		int[]	circle_x=new int[360];
+		int[]	circle_y=new int[360];
 		int[,]	table2048x2048=new int[256,256];
 		int[]	spr_font16x16;
 		int[]	spr_dat;
@@ -490,7 +490,7 @@ namespace evsavia
 
 			/// <summary>
 			/// Only one wrap of 360 is applied each way, so dir must lie in -360..719; set_dir(-30)
-			/// uses 330, while a value outside that range can index circle_x out of its 90 entries.
+			/// uses 330, while a value outside that range can index circle_x out of its 360 entries.
 			/// </summary>
 			void set_dir(int dir)//180度以上減算、180度以上加算後に呼んでください
 			//330以上加算の後,10度以下減算の後に呼んでください
@@ -514,8 +514,7 @@ namespace evsavia
 				}
 
 				// Each quadrant folds dir to an offset of 0..90 from the x axis; exactly 90 and
-				// 270 fall into the 180-dir and 360-dir branches, giving 90, which circle_x and
-				// circle_y (90 entries) cannot index.
+				// 270 fall into the 180-dir and 360-dir branches, giving 90.
 				if(dir	<	270)
 				{
 					if(dir	<	90)

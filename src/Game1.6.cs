@@ -72,8 +72,6 @@ namespace evsavia
 
         private Int32 screen_plus;
 
-        private Texture2D[] texture;
-        private Int32[] xna_workbuf;
 
         protected override void Update(GameTime gameTime)
         {
@@ -510,6 +508,13 @@ namespace evsavia
                 // Logic runs before sound. Effects requested during act_main are played and then
                 // cleared in the same frame, so a request lasts one frame only.
                 act_main();
+                // meirei2 10000 asks for every actor to restart from the root actor at word 0.
+                if (act_shokika_flag == 1)
+                {
+                    act_shokika_flag = 0;
+                    act_shokika();
+                }
+                game_main();
                 se_play_go();
                 se_clear();
 
@@ -652,6 +657,7 @@ namespace evsavia
 
             spBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
             act_blt(2, gameTime);
+            game_draw();
             spBatch.End();
 
             graphics.GraphicsDevice.SetRenderTarget(null);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -88,6 +89,92 @@ namespace evsavia
 		private int[] xna_sys_act;
 		private int[] xna_workbuf;
 		private int[] xna_ActControl;
+		public Game1()
+		{
+			this.graphics = new GraphicsDeviceManager(this);
+			this.graphics.DeviceReset += this.GraphicsDevice_DeviceReset;
+			this.graphics.PreferredBackBufferWidth = 1280;
+			this.graphics.PreferredBackBufferHeight = 720;
+			this.Content.RootDirectory = "Content";
+			this.rand = new Random();
+			this.aact = new Game1.ACT[2048];
+			this.xna_sys_act = new int[32];
+			this.xna_workbuf = new int[1024];
+			this.xna_ActControl = new int[32];
+			this.xna_DrawAct = new int[2048];
+			this.se_number = new int[64];
+			// Sprite numbers from 4094 up are drawn by act_blt's special cases and have no entry.
+			this.xna_spritedata_buf = new int[4094 * 8];
+			this.xna_hentaiarr = new int[65536];
+			this.k_circle_x = new int[360];
+			this.k_circle_y = new int[360];
+			// Headings are whole degrees: 0 right, 90 down, 180 left, 270 up. circle_x/circle_y
+			// hold the unit velocity in 16.16, k_circle_x/k_circle_y the same scaled to 2048.
+			for (int a = 0; a < 360; a++)
+			{
+				double rad = a * Math.PI / 180.0;
+				this.circle_x[a] = (int)Math.Round(Math.Cos(rad) * 65536.0);
+				this.circle_y[a] = (int)Math.Round(Math.Sin(rad) * 65536.0);
+				this.k_circle_x[a] = (int)Math.Round(Math.Cos(rad) * 2048.0);
+				this.k_circle_y[a] = (int)Math.Round(Math.Sin(rad) * 2048.0);
+			}
+			// table2048x2048[c, d] is the heading, 0..90, of a point c cells across and d down.
+			for (int c = 0; c < 256; c++)
+			{
+				for (int d = 0; d < 256; d++)
+				{
+					this.table2048x2048[c, d] = (int)Math.Round(Math.Atan2(d, c) * 180.0 / Math.PI);
+				}
+			}
+			// Glyphs sit on a plain grid in png_font clear of the hard-coded digit cells: the 62
+			// 16x16 characters from the space on in rows of 16 from y 48, the 64x64 digits from x 256.
+			this.spr_font16x16 = new int[62 * 2];
+			for (int i = 0; i < 62; i++)
+			{
+				this.spr_font16x16[i * 2] = i % 16 * 16;
+				this.spr_font16x16[i * 2 + 1] = 48 + i / 16 * 16;
+			}
+			this.spr_font64x64 = new int[10 * 2];
+			for (int i = 0; i < 10; i++)
+			{
+				this.spr_font64x64[i * 2] = 256 + i * 64;
+			}
+			this.seqbuf = this.read_int_file("seqbuf.txt");
+			this.arr_grpmoji = this.read_content_text("grpmoji.txt").Replace("\r", "").Split('\n');
+			this.xna_arr_enemy_kind = this.read_int_file("enemy_kind.txt");
+			this.xna_arr_enemy_x = this.read_int_file("enemy_x.txt");
+			this.xna_arr_enemy_y = this.read_int_file("enemy_y.txt");
+			this.bg_sprite_arr = this.read_int_file("bg_sprite.txt");
+			this.act_init();
+			this.game_init();
+		}
+		private string read_content_text(string name)
+		{
+			using (StreamReader reader = new StreamReader(TitleContainer.OpenStream(Path.Combine(this.Content.RootDirectory, name))))
+			{
+				return reader.ReadToEnd();
+			}
+		}
+		private int[] read_int_file(string name)
+		{
+			return Game1.parse_int_words(this.read_content_text(name));
+		}
+		// Script words are decimal integers, a leading minus allowed, separated by white space or
+		// commas; // starts a comment that runs to the end of its line.
+		private static int[] parse_int_words(string text)
+		{
+			var words = new System.Collections.Generic.List<int>();
+			foreach (string line in text.Split('\n'))
+			{
+				int comment = line.IndexOf("//");
+				string code = comment < 0 ? line : line.Substring(0, comment);
+				foreach (string word in code.Split(new char[] { ' ', '\t', '\r', ',' }, StringSplitOptions.RemoveEmptyEntries))
+				{
+					words.Add(int.Parse(word, System.Globalization.CultureInfo.InvariantCulture));
+				}
+			}
+			return words.ToArray();
+		}
 		private void act_exit()
 		{
 		}
