@@ -1401,7 +1401,7 @@ namespace evsavia
             if (opno2 == 49)
             {
                 // Gives a direction code only on the frame slot 333 changes to 1, because slot 367
-                // holds the value from the last call. Angles 46-134 give 2, over 315 or under 46
+                // holds the value from the last call. Angles 46-134 give 2, 315 and over or under 46
                 // give 6, 226-314 give 8, and all others give 4.
                 xna_workbuf[366] = 0;
                 if (xna_workbuf[367] == 0 && xna_workbuf[333] == 1)
@@ -1410,7 +1410,7 @@ namespace evsavia
                     {
                         xna_workbuf[366] = 2;
                     }
-                    else if (xna_workbuf[331] > 315 || xna_workbuf[331] < 46)
+                    else if (xna_workbuf[331] > 314 || xna_workbuf[331] < 46)
                     {
                         xna_workbuf[366] = 6;
                     }

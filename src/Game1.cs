@@ -227,6 +227,9 @@ namespace evsavia
 				this.aact[j].zoom_x = 0;
 				this.aact[j].zoom_y = 0;
 				this.aact[j].kaiten = 0;
+				this.aact[j].spr2 = 0;
+				this.aact[j].spr3 = 0;
+				this.aact[j].color = 0;
 				this.aact[j].parent = 0;
 				this.aact[j].child = 0;
 				this.aact[j].hentai = 0;
@@ -391,12 +394,15 @@ namespace evsavia
 							}
 							this.sub_func_switch(i);
 						}
-						// If the animation script ran end, the actor was cleared, and restoring
-						// savedPc and savedWait here writes them back into the freed slot.
-						this.aact[i].anime = this.aact[i].pc;
-						this.aact[i].anmwait = this.aact[i].wait;
-						this.aact[i].pc = savedPc;
-						this.aact[i].wait = savedWait;
+						// If the animation script ran end, the actor was cleared and its slot stays
+						// clear, so an actor made there later does not inherit the old wait.
+						if (this.aact[i].kind != 0)
+						{
+							this.aact[i].anime = this.aact[i].pc;
+							this.aact[i].anmwait = this.aact[i].wait;
+							this.aact[i].pc = savedPc;
+							this.aact[i].wait = savedWait;
+						}
 					}
 				}
 			}

@@ -44,6 +44,18 @@ namespace evsavia.Tests
                 Assert.Equal(0, g.aact[2].tmp2);
                 Assert.Equal(1, g.Work()[1]);
                 Assert.Equal(2, g.Work()[2]);
+
+                // An animation thread may end its actor while the main thread waits; an actor made
+                // into the freed slot then starts on its first frame.
+                g.Script(@"
+                    6, 3, @kid    1, 2    6, 3, @fresh    1, 1000
+                    kid: 22, @anim    1, 1000
+                    anim: 2
+                    fresh: 9, 12, 21, 4, 11, 5    1, 1000");
+                g.Frames(1);
+                Assert.Equal(0, g.aact[2].kind);
+                g.Frames(2);
+                Assert.Equal((1, 5), (g.aact[2].kind, g.aact[2].tmp1));
             });
         }
 

@@ -41,8 +41,9 @@ namespace evsavia.Tests
         {
             Run(g =>
             {
-                g.Script("6, 2, @kid    6, 2, @idle    1, 1000    kid: 39, 10000, 0    idle: 1, 1000");
+                g.Script("9, 12, 51, 4, 11, 3    9, 12, 49, 4, 11, 5    6, 2, @kid    6, 2, @idle    1, 1000    kid: 39, 10000, 0    idle: 1, 1000");
                 g.Frames(1);
+                Assert.Equal((0, 0), (g.aact[1].color, g.aact[1].spr2));
                 Assert.Equal((1, 0), (g.aact[1].kind, g.aact[1].pc));
                 Assert.Equal((0, 0), (g.aact[2].kind, g.aact[3].kind));
                 Assert.Equal(1, g.Work()[1]);
