@@ -10,7 +10,6 @@ namespace evsavia
     public partial class Game1 : Microsoft.Xna.Framework.Game
     {
 
-
         private int[] xna_arr_enemy_kind;
         private int[] xna_arr_enemy_x;
         private int[] xna_arr_enemy_y;

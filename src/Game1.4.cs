@@ -13,7 +13,6 @@ namespace evsavia
         int[] xna_DrawAct;
         string[] arr_grpmoji;
 
-
         void asm_act_sujilabel(int actnum)
         {
             int i;

@@ -72,7 +72,6 @@ namespace evsavia
 
         private Int32 screen_plus;
 
-
         protected override void Update(GameTime gameTime)
         {
             // end_flg is checked before input is read. An Escape press sets it further down, so
