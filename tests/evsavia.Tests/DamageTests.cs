@@ -1,14 +1,11 @@
 using System.Linq;
 using Xunit;
-using static evsavia.Tests.OutputTests;
 using static evsavia.Tests.TestGame;
 
 namespace evsavia.Tests
 {
     public class DamageTests
     {
-        private const int X = 3, Y = 4, Sprite = 6, HitX = 13, HitY = 14, Hp = 15, Tmp1 = 21, Score = 22, Tmp2 = 27, Tmp3 = 41, Tmp4 = 42, Pal = 45, Hentai = 48, Color = 51;
-
         private static string Self(params (int field, int value)[] fields) => string.Concat(fields.Select(f => $"9, 12, {f.field}, 4, 11, {f.value} "));
 
         // Runs the root actor once: its own fields, the actors it makes, then a command whose flag
@@ -48,9 +45,9 @@ namespace evsavia.Tests
 
                 Once(g, Me + Self((Hp, 10), (Score, 300)) + Other(13, (Hp, 3)), 2000, 6);
                 Assert.Equal((7, 0, 2, 0, 10, 1), (g.aact[1].hp, g.aact[2].hp, g.aact[1].pal, w[99], w[11], queued[38]));
-                Once(g, Me + Self((Hp, 10), (Score, 2000), (Color, 1)) + Other(6, (Hp, 4), (Color, 2)), 2000, 6);
+                Once(g, Me + Self((Hp, 10), (Score, 2000), (ActorColor, 1)) + Other(6, (Hp, 4), (ActorColor, 2)), 2000, 6);
                 Assert.Equal((6, 0, 40, 1), (g.aact[1].hp, g.aact[2].hp, w[11], queued[19]));
-                Once(g, Me + Self((Hp, 10), (Color, 1)) + Other(6, (Hp, 4), (Color, 1)), 2000, 6);
+                Once(g, Me + Self((Hp, 10), (ActorColor, 1)) + Other(6, (Hp, 4), (ActorColor, 1)), 2000, 6);
                 Assert.Equal((10, 4), (g.aact[1].hp, g.aact[2].hp));
                 Once(g, Me + Self((Hp, 2)) + Other(13, (Hp, 5)), 2000, 6);
                 Assert.Equal((0, 1), (g.aact[1].hp, w[99]));

@@ -1,14 +1,11 @@
 using System.Linq;
 using Xunit;
-using static evsavia.Tests.OutputTests;
 using static evsavia.Tests.TestGame;
 
 namespace evsavia.Tests
 {
     public class MotionTests
     {
-        private const int X = 3, Y = 4, VelX = 8, VelY = 9, HitX = 13, HitY = 14, Hp = 15, RadX = 23, RadY = 24, Tmp2 = 27;
-
         [Fact]
         public void TargetLockSetDirTablesRandomOrbitPlacementAndEnd()
         {

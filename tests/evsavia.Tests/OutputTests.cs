@@ -13,17 +13,6 @@ namespace evsavia.Tests
 {
     public class OutputTests
     {
-        // Makes an idle actor in a group and sets its fields (field number, value) through kind 15.
-        internal static string Make(int group, params (int field, int value)[] fields) => MakeAt("idle", group, fields);
-
-        internal static string MakeAt(string start, int group, params (int field, int value)[] fields) =>
-            $"6, {group}, @{start} " + string.Concat(fields.Select(f => $"9, 15, {f.field}, 4, 11, {f.value} "));
-
-        // A script loop that runs one meirei2 command a frame.
-        internal static string Loop(string name, int command, int sub) => $"{name}: 39, {command}, {sub}    1, 1    4, @{name} ";
-
-        private const int Put = 2, X = 3, Y = 4, Z = 5, Sprite = 6, VelX = 8, VelY = 9, Zoom = 17, Tmp1 = 21, Tmp2 = 27, Tmp4 = 42, Pal = 45, Toumei = 46, Kaiten = 47;
-
         [Fact]
         public void SpritesNumbersStringsLaserAndRippleAreDrawn()
         {

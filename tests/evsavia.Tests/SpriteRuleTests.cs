@@ -1,14 +1,11 @@
 using System.Linq;
 using Xunit;
-using static evsavia.Tests.OutputTests;
 using static evsavia.Tests.TestGame;
 
 namespace evsavia.Tests
 {
     public class SpriteRuleTests
     {
-        private const int X = 3, Sprite = 6, VelX = 8, VelY = 9, Hp = 15, Tmp1 = 21, Tmp4 = 42, Color = 51;
-
         private static void Once(Game1 g, string script)
         {
             g.Script(script + "    1, 1000    idle: 1, 1000");

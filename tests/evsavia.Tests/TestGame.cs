@@ -80,6 +80,19 @@ namespace evsavia.Tests
 
         public static int[] Work(this Game1 g) => g.Get<int[]>("xna_workbuf");
 
+        // Actor field numbers as calc and if operands name them (asm_getactpal).
+        public const int Put = 2, X = 3, Y = 4, Z = 5, Sprite = 6, VelX = 8, VelY = 9, HitX = 13, HitY = 14, Hp = 15, Zoom = 17,
+            Tmp1 = 21, Score = 22, RadX = 23, RadY = 24, Tmp2 = 27, Tmp4 = 42, Pal = 45, Toumei = 46, Kaiten = 47, ActorColor = 51;
+
+        // Makes an idle actor in a group and sets its fields (field number, value) through kind 15.
+        public static string Make(int group, params (int field, int value)[] fields) => MakeAt("idle", group, fields);
+
+        public static string MakeAt(string start, int group, params (int field, int value)[] fields) =>
+            $"6, {group}, @{start} " + string.Concat(fields.Select(f => $"9, 15, {f.field}, 4, 11, {f.value} "));
+
+        // A script loop that runs one meirei2 command a frame.
+        public static string Loop(string name, int command, int sub) => $"{name}: 39, {command}, {sub}    1, 1    4, @{name} ";
+
         // Pixel p on screen as a script position: 16.16 fixed point plus the 4096-pixel offset.
         public static int P(int pixels) => 268435456 + pixels * 65536;
 
