@@ -577,6 +577,8 @@ namespace evsavia
 			// Bit 0x02 of Trg moves the cursor to START and bit 0x08 moves it to EXIT.
 			if( (Trg&0x02) != 0 )title_cursol=0;
 			if( (Trg&0x08) != 0 )title_cursol=1;
+			// The high score is the most that work slot 10, the score, has held since the start.
+			if( xna_workbuf[10] > hiscore )hiscore=xna_workbuf[10];
 		}
 		//--------------------------------------------------------
 		void title_draw()

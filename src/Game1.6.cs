@@ -617,11 +617,11 @@ namespace evsavia
             renderToRenderTargetGame(gameTime);
             graphics.GraphicsDevice.Clear(Color.Black);
 
-            spBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied);
-            // The scene is stretched into a 16:9 box on a 1280x720 screen. 6.4 and 3.6 keep the
-            // aspect ratio. With screen_plus 0 the box is 1024x576 at (128,72). With 10 it is
-            // 1048x586 at (116,67). With 100 it fills the full 1280x720, and larger values
-            // overflow the screen edges.
+            spBatch.Begin(SpriteSortMode.Immediate, BlendState.NonPremultiplied, null, null, null, null, SpriteScale);
+            // The scene is stretched into a 16:9 box laid out on a 1280x720 screen, and SpriteScale
+            // fits that layout to the window's width. 6.4 and 3.6 keep the aspect ratio. With
+            // screen_plus 0 the box is 1024x576 at (128,72). With 10 it is 1048x586 at (116,67).
+            // With 100 it fills the full 1280x720, and larger values overflow the screen edges.
             int blur_x = (int)(screen_plus * (6.4f * 2) / 10);
             int blur_y = (int)(screen_plus * (3.6f * 2) / 10);
             spBatch.Draw(renderTargetGame, new Rectangle(128 - blur_x, 72 - blur_y, 1280 - (128 - blur_x) * 2, 720 - (72 - blur_y) * 2), Color.White);

@@ -95,6 +95,8 @@ namespace evsavia
 			this.graphics.DeviceReset += this.GraphicsDevice_DeviceReset;
 			this.graphics.PreferredBackBufferWidth = 1280;
 			this.graphics.PreferredBackBufferHeight = 720;
+			// DeviceReset is raised only on later size changes, so the first 1280x720 window starts unscaled.
+			this.SpriteScale = Matrix.Identity;
 			this.Content.RootDirectory = "Content";
 			this.rand = new Random();
 			this.aact = new Game1.ACT[2048];
