@@ -481,7 +481,7 @@ namespace evsavia
 			// then unpauses the group.
 			for (int i = 1; i < 2048; i++)
 			{
-				if (this.aact[i].group == pause_group && i != actp)
+				if (this.aact[i].kind != 0 && this.aact[i].group == pause_group && i != actp)
 				{
 					this.end(i);
 				}
@@ -490,17 +490,17 @@ namespace evsavia
 		}
 		private void sub_func_switch(int actp)
 		{
-			// Each opcode reads its operands from the words after pc and advances pc itself. Only
-			// wait (1) and end (2) set xna_next_flag, so a script that never reaches one of them
-			// keeps act_exe's loop running on the same actor within one frame.
+			// Each opcode reads its operands from the words after pc and advances pc itself. Wait
+			// (1), end (2) and the opcodes with no effect set xna_next_flag; a script that reaches
+			// none of them keeps act_exe's loop running on the same actor within one frame.
 			int command = this.seqbuf[this.aact[actp].pc];
 			switch (command)
 			{
 			case 4:
 				this.asm_act_goto(actp);
 				return;
-			// Listed opcodes fall through with no effect and leave pc unchanged. Hitting one means
-			// the actor re-reads the same word forever, because nothing sets xna_next_flag.
+			// Listed opcodes fall through with no effect and leave pc unchanged. Like an unknown
+			// opcode, one ends the actor's turn below, so the actor stays on that word.
 			case 5:
 			case 7:
 			case 8:
@@ -593,6 +593,7 @@ namespace evsavia
 				}
 				break;
 			}
+			this.xna_next_flag = 1;
 		}
 		private void asm_act_cg(int actnum)
 		{
@@ -1244,6 +1245,7 @@ namespace evsavia
 				break;
 			}
 			destValue = this.asm_calc_param1_sign_param2(destValue, op, srcValue);
+			this.aact[actnum].pc += 6;
 			switch (destKind)
 			{
 			case 12:
@@ -1262,7 +1264,6 @@ namespace evsavia
 				this.asm_setactpal(this.aact[actnum].child, destParam, destValue);
 				break;
 			}
-			this.aact[actnum].pc += 6;
 		}
 		private int asm_calc_param1_sign_param2(int param1, int sign, int param2)
 		{

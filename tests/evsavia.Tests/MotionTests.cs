@@ -29,6 +29,11 @@ namespace evsavia.Tests
                 Assert.Equal(new[] { 0, 90, 180, 270, 45, 225 }, w[200..206]);
                 Assert.Equal(new[] { 65536, 0, 46341, 46341, 0, 65536, -46341, 46341, -65536, 0, -46341, -46341, 0, -65536, 46341, -46341 }, w[210..226]);
                 Assert.Equal((1024, -1024), (w[230], w[231]));
+                int[] d = g.Get<int[]>("workbuf");
+                g.Call("set_dir", 90);
+                var down = (d[20], d[21]);
+                g.Call("set_dir", 270);
+                Assert.Equal(((0, 65536), (0, -65536)), (down, (d[20], d[21])));
                 Assert.Equal((P(400), P(450)), (g.aact[3].pos_x, g.aact[3].pos_y));
                 Assert.Equal((2, P(328), P(168)), (g.aact[4].tmp2, g.aact[4].pos_x, g.aact[4].pos_y));
 

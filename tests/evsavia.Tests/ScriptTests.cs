@@ -56,6 +56,16 @@ namespace evsavia.Tests
                 Assert.Equal(0, g.aact[2].kind);
                 g.Frames(2);
                 Assert.Equal((1, 5), (g.aact[2].kind, g.aact[2].tmp1));
+
+                // An opcode with no effect ends the actor's turn on that word; the frame goes on.
+                g.Script("5");
+                g.Call("sub_func_switch", 1);
+                Assert.Equal((1, 0), (g.Get<int>("xna_next_flag"), g.aact[1].pc));
+                g.Script(@"
+                    6, 3, @kid    5
+                    kid: 9, 12, 21, 3, 11, 1    1, 1    4, @kid");
+                g.Frames(3);
+                Assert.Equal((3, 3), (g.aact[1].pc, g.aact[2].tmp1));
             });
         }
 
