@@ -26,20 +26,20 @@ namespace evsavia
         }
         private void asm_act_meirei(int actnum)
         {
-            int tmepc = aact[actnum].pc; tmepc++;
-            int read1 = seqbuf[tmepc]; tmepc++;
-            int read2 = seqbuf[tmepc];
-            if (read1 == 0)
+            int pos = aact[actnum].pc; pos++;
+            int opno = seqbuf[pos]; pos++;
+            int opno2 = seqbuf[pos];
+            if (opno == 0)
             {
-                if (read2 == 2)
+                if (opno2 == 2)
                 {
                     sub_target_lock(actnum);
                 }
-                if (read2 == 3)
+                if (opno2 == 3)
                 {
                     sub_set_dir(actnum);
                 }
-                if (read2 == 13)
+                if (opno2 == 13)
                 {
                     end_flg = 1;
                     xna_next_flag = 1;
@@ -47,14 +47,14 @@ namespace evsavia
                 }
                 // Commands 4 and 5 replace xna_workbuf[5] in place, turning an angle in degrees
                 // into the table value for that angle, wrapped to 0..359.
-                if (read2 == 4)
+                if (opno2 == 4)
                 {
                     int work = xna_workbuf[5];
                     while (work < 0) { work += 360; }
                     while (work > 359) { work -= 360; }
                     xna_workbuf[5] = k_circle_x[work];
                 }
-                if (read2 == 5)
+                if (opno2 == 5)
                 {
                     int work = xna_workbuf[5];
                     while (work < 0) { work += 360; }
@@ -62,20 +62,20 @@ namespace evsavia
                     xna_workbuf[5] = k_circle_y[work];
                 }
             }
-            if (read1 == 2)
+            if (opno == 2)
             {
-                // read2 must be non-zero or the modulo throws.
-                xna_workbuf[55] = MakeRandom() % read2;
+                // opno2 must be non-zero or the modulo throws.
+                xna_workbuf[55] = MakeRandom() % opno2;
             }
-            if (read1 == 200)
+            if (opno == 200)
             {
-                if (read2 == 4)
+                if (opno2 == 4)
                 {
                     // The center follows the parent's current position every time this runs, so
                     // the actor orbits a moving parent.
                     aact[actnum].cen_x = aact[aact[actnum].parent].pos_x;
                     aact[actnum].cen_y = aact[aact[actnum].parent].pos_y;
-                    int tmep;
+                    int offset;
                     int work = aact[actnum].tmp2;
                     while (work < 0) { work += 360; }
                     while (work > 359) { work -= 360; }
@@ -83,10 +83,10 @@ namespace evsavia
                     // Radius is scaled against a table value then divided by 2048 before the 65536
                     // shift, so a table value of 2048 yields exactly rad_y pixels; dividing first
                     // keeps the product inside int range.
-                    tmep = k_circle_y[work] * aact[actnum].rad_y;
-                    tmep /= 2048;
-                    tmep *= 65536;
-                    aact[actnum].pos_y = aact[actnum].cen_y + tmep;
+                    offset = k_circle_y[work] * aact[actnum].rad_y;
+                    offset /= 2048;
+                    offset *= 65536;
+                    aact[actnum].pos_y = aact[actnum].cen_y + offset;
 
 
                     // work was already wrapped into 0..359 above, so these loops never run; the
@@ -94,15 +94,15 @@ namespace evsavia
                     while (work < 0) { work += 360; }
                     while (work > 359) { work -= 360; }
 
-                    tmep = k_circle_x[work] * aact[actnum].rad_x;
-                    tmep /= 2048;
-                    tmep *= 65536;
-                    aact[actnum].pos_x = aact[actnum].cen_x + tmep;
+                    offset = k_circle_x[work] * aact[actnum].rad_x;
+                    offset /= 2048;
+                    offset *= 65536;
+                    aact[actnum].pos_x = aact[actnum].cen_x + offset;
                 }
             }
-            if (read1 == 100)
+            if (opno == 100)
             {//sub:make
-                if (read2 == 8)
+                if (opno2 == 8)
                 {//sub:make_def
                     // xna_workbuf[5] indexes the enemy tables, so it must be a valid placement
                     // entry before this command runs.
@@ -121,30 +121,30 @@ namespace evsavia
 
         private void asm_act_setsys(int actnum)
         {
-            int tmepc = aact[actnum].pc; tmepc++;
-            int n = seqbuf[tmepc];
+            int pos = aact[actnum].pc; pos++;
+            int n = seqbuf[pos];
             xna_sys_act[n] = xna_extra_actp;
             aact[actnum].pc += 2;
         }
         private void asm_act_getsys(int actnum)
         {
-            int tmepc = aact[actnum].pc; tmepc++;
-            int n = seqbuf[tmepc];
+            int pos = aact[actnum].pc; pos++;
+            int n = seqbuf[pos];
             xna_extra_actp = xna_sys_act[n];
             aact[actnum].pc += 2;
         }
         private void asm_act_flgjump(int actnum)
         {
             //global_flag
-            int tmepc = 0;
+            int pos = 0;
             int n = 0;
             if (xna_global_flag == 1)
             {
                 // The flag is cleared only when the jump is taken, so one hit result drives at
                 // most one branch.
                 xna_global_flag = 0;
-                tmepc = aact[actnum].pc; tmepc++;
-                n = seqbuf[tmepc];
+                pos = aact[actnum].pc; pos++;
+                n = seqbuf[pos];
                 // The jump target is stored as a byte offset; dividing by 4 turns it into an index
                 // into seqbuf.
                 n /= 4;
@@ -157,15 +157,15 @@ namespace evsavia
         }
         private void asm_act_sprset(int actnum)
         {
-            int tmepc = aact[actnum].pc; tmepc++;
-            int sp_n = seqbuf[tmepc]; tmepc++;
-            int l_buf = seqbuf[tmepc]; tmepc++;
-            int l_x = seqbuf[tmepc]; tmepc++;
-            int l_y = seqbuf[tmepc]; tmepc++;
-            int l_size_x = seqbuf[tmepc]; tmepc++;
-            int l_size_y = seqbuf[tmepc]; tmepc++;
-            int l_cen_x = seqbuf[tmepc]; tmepc++;
-            int l_cen_y = seqbuf[tmepc];
+            int pos = aact[actnum].pc; pos++;
+            int sp_n = seqbuf[pos]; pos++;
+            int l_buf = seqbuf[pos]; pos++;
+            int l_x = seqbuf[pos]; pos++;
+            int l_y = seqbuf[pos]; pos++;
+            int l_size_x = seqbuf[pos]; pos++;
+            int l_size_y = seqbuf[pos]; pos++;
+            int l_cen_x = seqbuf[pos]; pos++;
+            int l_cen_y = seqbuf[pos];
             asm_spritedataset(sp_n, l_buf, l_x, l_y, l_size_x, l_size_y, l_cen_x, l_cen_y);
             aact[actnum].pc += 9;
         }
@@ -184,15 +184,13 @@ namespace evsavia
         }
         private void asm_act_sound(int actnum)
         {
-            int tmepc = aact[actnum].pc; tmepc++;
-            int n1 = seqbuf[tmepc];
-            // The operand is read but not used; only the two-word length matters here.
+            // The operand is not used; only the two-word length matters here.
             aact[actnum].pc += 2;
         }
         private void asm_act_hitcheck(int actnum)
         {
-            int tmepc = aact[actnum].pc; tmepc++;
-            int n = seqbuf[tmepc];
+            int pos = aact[actnum].pc; pos++;
+            int n = seqbuf[pos];
             // Cleared before the check so a miss always leaves the flag at 0 for a following
             // flgjump.
             xna_global_flag = 0;
