@@ -17,15 +17,15 @@ namespace evsavia
     /// except where an exit path returns early after end().
     /// </summary>
     private void asm_act_meirei2(int actnum) {
-        // Keeps a local copy. The stored aact[actnum].pc is only advanced by the final += 3, so
-        // changes to this local do not move the script.
-        int pc = aact[actnum].pc;
+        // work first reads the two operands and is then scratch for the commands below. The stored
+        // aact[actnum].pc is only advanced by the final += 3.
+        int work = aact[actnum].pc;
 
-        pc++;
-        int opno = seqbuf[pc];
-        pc++;
+        work++;
+        int opno = seqbuf[work];
+        work++;
 
-        int opno2 = seqbuf[pc];
+        int opno2 = seqbuf[work];
 
         if (opno == 300)
         {
@@ -217,7 +217,7 @@ namespace evsavia
                 else
                 {
                     aact[actnum].toumei = 31;
-                        pc = 0;
+                        work = 0;
                 }
             }
         }
@@ -251,12 +251,12 @@ namespace evsavia
             // frame, shifted into 16.16. This assumes MakeRandom() returns non-negative values.
             if (opno2 == 10)
             {
-                pc = 8 + MakeRandom() % 8;
-                aact[actnum].tmp1 = pc;
-                pc = -8 + MakeRandom() % 16;
-                aact[actnum].vel_x = pc << 16;
-                pc = -8 + MakeRandom() % 16;
-                aact[actnum].vel_y = pc << 16;
+                work = 8 + MakeRandom() % 8;
+                aact[actnum].tmp1 = work;
+                work = -8 + MakeRandom() % 16;
+                aact[actnum].vel_x = work << 16;
+                work = -8 + MakeRandom() % 16;
+                aact[actnum].vel_y = work << 16;
             }
             // Sets the global flag when slot 29 is 2 and the object is within 128 whole pixels on
             // both axes of the point in slots 23/24. The 4096 offset is taken off before shifting,
@@ -302,13 +302,13 @@ namespace evsavia
                 xna_global_flag = 0;
                 if (aact[actnum].hentai != 0)
                 {
-                    pc = aact[actnum].hentai & 0xffff;
+                    work = aact[actnum].hentai & 0xffff;
                     wx = (aact[actnum].hentai >> 16) & 0xff;
                     wy = (aact[actnum].hentai >> 24) & 0xff;
                     // The index comes from the low 16 bits, so it stays within the 65536 entries
                     // that command 13 clears.
-                    xna_hentaiarr[pc] += 1;
-                    if (xna_hentaiarr[pc] >= wx)
+                    xna_hentaiarr[work] += 1;
+                    if (xna_hentaiarr[work] >= wx)
                     {
                         aact[actnum].score *= 10;
                         if (wy != 0)
@@ -460,20 +460,20 @@ namespace evsavia
                     // 28x22.
                     if (aact[actnum].vel_y > 0)
                     {
-                        pc = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, 28, 22 ,0x02);
+                        work = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, 28, 22 ,0x02);
 
-                        if (pc != 0)
+                        if (work != 0)
                         {
-                            aact[actnum].pos_y -= (pc << 16);
+                            aact[actnum].pos_y -= (work << 16);
                         }
                     }
                     else if (aact[actnum].vel_y < 0)
                     {
-                        pc = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, 28, 22, 0x08);
+                        work = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, 28, 22, 0x08);
 
-                        if (pc != 0)
+                        if (work != 0)
                         {
-                            aact[actnum].pos_y += (pc << 16);
+                            aact[actnum].pos_y += (work << 16);
                         }
                     }
                 }
@@ -509,10 +509,10 @@ namespace evsavia
                 if (aact[actnum].tmp1 == 0)
                 {
                     aact[actnum].pos_y += 4 * 65536;
-                    pc = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, aact[actnum].hit_x, aact[actnum].hit_y, 0x02);
-                    if (pc != 0)
+                    work = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, aact[actnum].hit_x, aact[actnum].hit_y, 0x02);
+                    if (work != 0)
                     {
-                        aact[actnum].pos_y -= (pc << 16);
+                        aact[actnum].pos_y -= (work << 16);
                         if (aact[actnum].vel_x < 0)
                         {
                             aact[actnum].tmp1 = 4;
@@ -529,10 +529,10 @@ namespace evsavia
                 else if (aact[actnum].tmp1 == 4)
                 {
                     aact[actnum].pos_x -= 4 * 65536;
-                    pc = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, aact[actnum].hit_x, aact[actnum].hit_y, 0x04);
-                    if (pc != 0)
+                    work = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, aact[actnum].hit_x, aact[actnum].hit_y, 0x04);
+                    if (work != 0)
                     {
-                        aact[actnum].pos_x += (pc << 16);
+                        aact[actnum].pos_x += (work << 16);
                         aact[actnum].tmp1 = 0;
 
                         xna_global_flag = 1;
@@ -542,10 +542,10 @@ namespace evsavia
                 else if (aact[actnum].tmp1 == 6)
                 {
                     aact[actnum].pos_x += 4 * 65536;
-                    pc = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, aact[actnum].hit_x, aact[actnum].hit_y, 0x06);
-                    if (pc != 0)
+                    work = iwa_merikomi(aact[actnum].pos_x, aact[actnum].pos_y, aact[actnum].hit_x, aact[actnum].hit_y, 0x06);
+                    if (work != 0)
                     {
-                        aact[actnum].pos_x -= (pc << 16);
+                        aact[actnum].pos_x -= (work << 16);
                         aact[actnum].tmp1 = 0;
                         xna_global_flag = 1;
 
@@ -574,17 +574,17 @@ namespace evsavia
             if (opno2 == 5)
             {
                 double rad = Math.Atan2(aact[actnum].vel_y, aact[actnum].vel_x);
-                pc = (int)(rad * 180.0 / Math.PI);
-                if (pc > 359)
+                work = (int)(rad * 180.0 / Math.PI);
+                if (work > 359)
                 {
-                    pc -= 360;
+                    work -= 360;
                 }
-                if (pc < 0)
+                if (work < 0)
                 {
-                    pc += 360;
+                    work += 360;
                 }
 
-                if (pc < 15)
+                if (work < 15)
                 {
                     aact[actnum].spr2 = 406;
                     aact[actnum].spr3 = 407;
@@ -599,7 +599,7 @@ namespace evsavia
                     }
 
                 }
-                else if (pc < 75)
+                else if (work < 75)
                 {
                     aact[actnum].spr2 = 406;
                     aact[actnum].spr3 = 407;
@@ -613,7 +613,7 @@ namespace evsavia
                     }
 
                 }
-                else if (pc < 105)
+                else if (work < 105)
                 {
                     aact[actnum].spr2 = 402;
                     aact[actnum].spr3 = 403;
@@ -627,7 +627,7 @@ namespace evsavia
                     }
 
                 }
-                else if (pc < 165)
+                else if (work < 165)
                 {
                     aact[actnum].spr2 = 404;
                     aact[actnum].spr3 = 405;
@@ -641,7 +641,7 @@ namespace evsavia
                     }
 
                 }
-                else if (pc < 195)
+                else if (work < 195)
                 {
                     aact[actnum].spr2 = 404;
                     aact[actnum].spr3 = 405;
@@ -655,7 +655,7 @@ namespace evsavia
                     }
 
                 }
-                else if (pc < 255)
+                else if (work < 255)
                 {
                     aact[actnum].spr2 = 404;
                     aact[actnum].spr3 = 405;
@@ -669,7 +669,7 @@ namespace evsavia
                     }
 
                 }
-                else if (pc < 285)
+                else if (work < 285)
                 {
                     aact[actnum].spr2 = 408;
                     aact[actnum].spr3 = 409;
@@ -683,7 +683,7 @@ namespace evsavia
                     }
 
                 }
-                else if (pc < 345)
+                else if (work < 345)
                 {
                     aact[actnum].spr2 = 406;
                     aact[actnum].spr3 = 407;
@@ -720,9 +720,9 @@ namespace evsavia
                 wh = aact[actnum].hp;
                 if (asm_act_hit_group(actnum, 13) == 1)//自機の攻撃と当たったか
                 {
-                    pc = aact[xna_extra_actp].hp;
+                    work = aact[xna_extra_actp].hp;
                     aact[xna_extra_actp].hp = 0;
-                    aact[actnum].hp -= pc;
+                    aact[actnum].hp -= work;
                 }
                 else if (asm_act_hit_group(actnum, 6) == 1)//自機は当たったか
                 {
@@ -770,11 +770,11 @@ namespace evsavia
                 {
                     // A group 13 hit whose sprite is 271 deals its hp as damage. Any other hit in
                     // that group is changed instead: it gets colour 1 and double hp.
-                    if (aact[xna_extra_actp].sprite == (271))//管理用
+                    if (aact[xna_extra_actp].sprite == 271)//管理用
                     {
-                        pc = aact[xna_extra_actp].hp;
+                        work = aact[xna_extra_actp].hp;
                         aact[xna_extra_actp].hp = 0;
-                        aact[actnum].hp -= pc;
+                        aact[actnum].hp -= work;
                     }
                     else
                     {
@@ -809,14 +809,14 @@ namespace evsavia
                 int oldhp=aact[actnum].hp;
                 if (asm_act_hit_group(actnum, 13) == 1)//ビームと当たったか
                 {
-                    pc = aact[xna_extra_actp].hp;
+                    work = aact[xna_extra_actp].hp;
                     aact[xna_extra_actp].hp = 0;
 					// Damage per hit is capped at 4. A beam with 10 hp removes only 4, but the
 					// beam is still zeroed.
-					if(pc>4){
-						pc = 4;
+					if(work>4){
+						work = 4;
 					}
-                    aact[actnum].hp -= pc;
+                    aact[actnum].hp -= work;
                 }
 				else if (asm_act_hit_group(actnum, 7) == 1)//自機弾と当たったか
 				{
@@ -904,10 +904,10 @@ namespace evsavia
             if (opno2 == 11)
             {
                 xna_global_flag = 0;
-                pc = get_enemychipdata(xna_workbuf[284], xna_workbuf[283]);
-                if (pc != 0)
+                work = get_enemychipdata(xna_workbuf[284], xna_workbuf[283]);
+                if (work != 0)
                 {
-                    xna_workbuf[286] = pc;
+                    xna_workbuf[286] = work;
                     xna_global_flag = 1;
                     // Stores the x centre of map column slot 284, with 64-pixel cells, in 16.16
                     // with the offset. Column 3 gives 3*64+32 = 224 pixels.
@@ -1171,21 +1171,21 @@ namespace evsavia
                 // Moves the object vertically in proportion to the ratio of slots 347 and 349. A
                 // ratio of 1 gives pixel 360, and 0 gives -360. A zero divisor makes the float
                 // infinite or NaN before the cast.
-                float per = (float)xna_workbuf[347] / (float)xna_workbuf[349];
-                pc=(int)(per * 720f);
-                aact[actnum].pos_y = ((-360 + pc) << 16) + 4096 * 65536;
+                float per = (float)xna_workbuf[347] / xna_workbuf[349];
+                work=(int)(per * 720f);
+                aact[actnum].pos_y = ((-360 + work) << 16) + 4096 * 65536;
             }
             if (opno2 == 37)
             {
-                float per = (float)xna_workbuf[348] / (float)xna_workbuf[350];
-                pc = (int) (per * 720f);
-                aact[actnum].pos_y = ((-360 + pc) << 16) + 4096 * 65536;
+                float per = (float)xna_workbuf[348] / xna_workbuf[350];
+                work = (int) (per * 720f);
+                aact[actnum].pos_y = ((-360 + work) << 16) + 4096 * 65536;
             }
             if (opno2 == 38)
             {
-                float per = (float)xna_workbuf[351] / (float)xna_workbuf[352];
-                pc = (int) (per * 1280f);
-                aact[actnum].pos_x = ((-640 + pc) << 16) + 4096 * 65536;
+                float per = (float)xna_workbuf[351] / xna_workbuf[352];
+                work = (int) (per * 1280f);
+                aact[actnum].pos_x = ((-640 + work) << 16) + 4096 * 65536;
                 // While the two values are equal, tmp1 cycles from 0 to 6 to animate sprites 167
                 // to 173. Otherwise it stays on sprite 138.
                 if (xna_workbuf[351] == xna_workbuf[352])
@@ -1200,7 +1200,7 @@ namespace evsavia
                 else
                 {
                     aact[actnum].tmp1 = 0;
-                    aact[actnum].sprite = (138) + (aact[actnum].tmp1);
+                    aact[actnum].sprite = 138 + aact[actnum].tmp1;
                 }
 
             }
@@ -1332,13 +1332,13 @@ namespace evsavia
             }
             if (opno2 == 44)
             {
-                pc = aact[actnum].hit_x << 16;
+                work = aact[actnum].hit_x << 16;
                 wy = aact[actnum].hit_y << 16;
-                if (aact[actnum].pos_x + pc >= 1280 * 65536 + 4096 * 65536)
+                if (aact[actnum].pos_x + work >= 1280 * 65536 + 4096 * 65536)
                 {
                     aact[actnum].pos_x = ((640 * 2 - aact[actnum].hit_x) << 16) + 4096 * 65536;
                 }
-                else if (aact[actnum].pos_x - pc <= 4096 * 65536)
+                else if (aact[actnum].pos_x - work <= 4096 * 65536)
                 {
                     aact[actnum].pos_x = (aact[actnum].hit_x << 16) + 4096 * 65536;
                 }
@@ -1347,11 +1347,11 @@ namespace evsavia
                 // margin as x.
                 if (aact[actnum].hit_y == 999)
                 {
-                    if (aact[actnum].pos_y + pc >= 720 * 65536 + 4096 * 65536)
+                    if (aact[actnum].pos_y + work >= 720 * 65536 + 4096 * 65536)
                     {
                         aact[actnum].pos_y = ((720 - aact[actnum].hit_x) << 16) + 4096 * 65536;
                     }
-                    else if (aact[actnum].pos_y - pc <= 4096 * 65536)
+                    else if (aact[actnum].pos_y - work <= 4096 * 65536)
                     {
                         aact[actnum].pos_y = (aact[actnum].hit_x << 16) + 4096 * 65536;
                     }
