@@ -93,7 +93,7 @@ namespace evsavia
         private void sub_target_lock(int actnum)
         {
             int a, b, c, d;
-            int x, y, w, z;
+            int x, y;
             int x1, y1;
 
 
@@ -224,7 +224,6 @@ namespace evsavia
         {
             int a = 0;
             int circle_no1 = 0;
-            int circle_no2 = 0;
             int dir_x = 0;
             int dir_y = 0;
             int xdir = 0;
@@ -456,7 +455,7 @@ namespace evsavia
             if (xna_workbuf[354] == 0) /* ロータス	*/
             {
                 // After a hit [13] is set to 120, and reaching 0 hp sets state [29] to 5.
-                @xna_workbuf[13] = 120;
+                xna_workbuf[13] = 120;
 
                 if (aact[xna_extra_actp].hp == 0)
                 {
@@ -500,10 +499,6 @@ namespace evsavia
 
         private void se_play_go()
         {
-            int num;
-
-            num = se_number[0];
-
             // Each queued slot plays its own sound; slots 0 to 9, 27 to 29 and above 41 have no
             // sound, and a sound that is not loaded is skipped.
             if (se_number[10] != 0)
@@ -795,9 +790,10 @@ namespace evsavia
             Rectangle srcRect = new Rectangle(32, 32, 0, 0);
 
             int zz, mm, dd, control, kk, tt;
-            int j, k, l, m, n, x1, y1;
+            int j, l, m, n, x1, y1;
 
-            int ne, na, nb, dd1, dd2, qx;
+            int ne, na, nb;
+            int SP_P, SP_X, SP_Y, SP_XS, SP_YS, SP_XH, SP_YH;
             int i;
             byte toumei;
             Rectangle destRect;
@@ -845,7 +841,7 @@ namespace evsavia
                     j = xna_DrawAct[m];
                     l = m - 1;
 
-                    while (l >= 0 && ((int)aact[xna_DrawAct[l]].pos_z < (int)aact[j].pos_z))
+                    while (l >= 0 && (aact[xna_DrawAct[l]].pos_z < aact[j].pos_z))
                     {
                         xna_DrawAct[l + 1] = xna_DrawAct[l];
                         l--;
@@ -935,18 +931,18 @@ namespace evsavia
                         // height, then the origin x and y.
                         dd <<= 3;
 
-                        k = xna_spritedata_buf[dd++];
-                        l = xna_spritedata_buf[dd++];
-                        dd1 = xna_spritedata_buf[dd++];
-                        dd2 = xna_spritedata_buf[dd++];
-                        m = xna_spritedata_buf[dd++];
-                        n = xna_spritedata_buf[dd++];
-                        qx = xna_spritedata_buf[dd];
+                        SP_P = xna_spritedata_buf[dd++];
+                        SP_X = xna_spritedata_buf[dd++];
+                        SP_Y = xna_spritedata_buf[dd++];
+                        SP_XS = xna_spritedata_buf[dd++];
+                        SP_YS = xna_spritedata_buf[dd++];
+                        SP_XH = xna_spritedata_buf[dd++];
+                        SP_YH = xna_spritedata_buf[dd];
 
-                        srcRect.X = l;
-                        srcRect.Y = dd1;
-                        srcRect.Width = dd2;
-                        srcRect.Height = m;
+                        srcRect.X = SP_X;
+                        srcRect.Y = SP_Y;
+                        srcRect.Width = SP_XS;
+                        srcRect.Height = SP_YS;
 
                         // toumei 999 selects the ripple path below, and 31 counts as fully opaque;
                         // any other value is cut to a byte and used as alpha.
@@ -967,21 +963,21 @@ namespace evsavia
                         }
 
                         /*		描画位置		*/
-                        x1 -= n;
-                        y1 -= qx;
+                        x1 -= SP_XH;
+                        y1 -= SP_YH;
 
                         Vector2 pos = new Vector2(x1, y1);
 
                         destRect.X = x1;
                         destRect.Y = y1;
-                        destRect.Width = dd2;
-                        destRect.Height = m;
+                        destRect.Width = SP_XS;
+                        destRect.Height = SP_YS;
 
                         if (aact[i].toumei != 999)
                         {
                             float angle_rad;
 
-                            Vector2 offset = new Vector2(n, qx);
+                            Vector2 offset = new Vector2(SP_XH, SP_YH);
 
                             SpriteEffects mirror = SpriteEffects.None;
 
@@ -993,7 +989,7 @@ namespace evsavia
                             zoom = aact[i].zoom_x;
                             if (zoom != 0)
                             {
-                                rate = (float)zoom / (float)100f;
+                                rate = zoom / 100f;
                             }
                             else
                             {
@@ -1016,21 +1012,21 @@ namespace evsavia
                             angle_rad = MathHelper.ToRadians(aact[i].kaiten);
 
                             // 注目地点に画像の中心をあわせます
-                            Vector2 start = new Vector2(x1 + n, y1 + qx);
+                            Vector2 start = new Vector2(x1 + SP_XH, y1 + SP_YH);
 
                             // 画像の表示
                             if (aact[i].pal > 0)
                             {
-                                spBatch.Draw(texture[k], start, srcRect, new Color(255, 0, 0, (int)toumei), angle_rad, offset, rate, mirror, 0f);
+                                spBatch.Draw(texture[SP_P], start, srcRect, new Color(255, 0, 0, (int)toumei), angle_rad, offset, rate, mirror, 0f);
                             }
                             else
                             if (aact[i].pal < 0)
                             {
-                                spBatch.Draw(texture[k], start, srcRect, new Color(0, 0, 255, (int)toumei), angle_rad, offset, rate, mirror, 0f);
+                                spBatch.Draw(texture[SP_P], start, srcRect, new Color(0, 0, 255, (int)toumei), angle_rad, offset, rate, mirror, 0f);
                             }
                             else
                             {
-                                spBatch.Draw(texture[k], start, srcRect, new Color(255, 255, 255, (int)toumei), angle_rad, offset, rate, mirror, 0f);
+                                spBatch.Draw(texture[SP_P], start, srcRect, new Color(255, 255, 255, (int)toumei), angle_rad, offset, rate, mirror, 0f);
                             }
                         }
 
@@ -1049,7 +1045,7 @@ namespace evsavia
                             // water texture.  We will do this by offsetting the lookup into the water
                             // texture ever so slightly.  This will create the effect of something moving,
                             // rippling over other objects.
-                            yurayuraEffect.Parameters["DisplacementScroll"].SetValue(MoveInCircle(gameTime, (float)0.2 /* 回転速度 原作では１ */));
+                            yurayuraEffect.Parameters["DisplacementScroll"].SetValue(MoveInCircle(gameTime, 0.2f /* 回転速度 原作では１ */));
 
                             // The water texture is bound to sampler slot 1 for the ripple shader,
                             // separate from the sprite texture in slot 0.
@@ -1057,7 +1053,7 @@ namespace evsavia
 
                             spBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, yurayuraEffect);
 
-                            spBatch.Draw(texture[k], destRect, srcRect, new Color(255, 255, 255, (int)toumei));
+                            spBatch.Draw(texture[SP_P], destRect, srcRect, new Color(255, 255, 255, (int)toumei));
 
                             spBatch.End();
 
