@@ -313,8 +313,7 @@ namespace evsavia
 		}
 		private int MakeRandom()
 		{
-			int result = this.rand.Next(65535);
-			return result;
+			return this.rand.Next(65535);
 		}
 		private int get_gallery_flag(int flag)
 		{
@@ -772,10 +771,10 @@ namespace evsavia
 						this.aact[this.xna_extra_actp].pos_y = this.aact[i].pos_y;
 						this.aact[this.xna_extra_actp].vel_x = this.aact[i].vel_x * -3;
 						this.aact[this.xna_extra_actp].vel_y = this.aact[i].vel_y * -3;
-						double angle = System.Math.Atan2((double)this.aact[this.xna_extra_actp].vel_y, (double)this.aact[this.xna_extra_actp].vel_x);
+						double angle = Math.Atan2(this.aact[this.xna_extra_actp].vel_y, this.aact[this.xna_extra_actp].vel_x);
 						// The atan2 result lies in -180 to 180 degrees and is wrapped to 0 to 359,
 						// for example -90 becomes 270.
-						int degree = (int)(angle * 180.0 / 3.1415926535897931);
+						int degree = (int)(angle * 180.0 / Math.PI);
 						if (degree > 359)
 						{
 							degree -= 360;
@@ -888,31 +887,24 @@ namespace evsavia
 		}
 		private int asm_get_kind(int get_kind_kind, int get_kind_pa, int actnum)
 		{
-			int kind = get_kind_kind;
-			if (kind != 16)
+			if (get_kind_kind != 16)
 			{
-				if (kind != 17)
+				if (get_kind_kind != 17)
 				{
-					int result;
-					switch (kind)
+					switch (get_kind_kind)
 					{
 					case 11:
-						result = get_kind_pa;
-						return result;
+						return get_kind_pa;
 					case 12:
-						result = this.asm_getactpal(actnum, get_kind_pa);
-						return result;
+						return this.asm_getactpal(actnum, get_kind_pa);
 					case 13:
-						result = this.xna_workbuf[get_kind_pa];
-						return result;
+						return this.xna_workbuf[get_kind_pa];
 					case 15:
-						result = this.asm_getactpal(this.xna_extra_actp, get_kind_pa);
-						return result;
+						return this.asm_getactpal(this.xna_extra_actp, get_kind_pa);
 					}
 					// Unknown operand kinds read as 0, and so do unknown field numbers in
 					// asm_getactpal.
-					result = 0;
-					return result;
+					return 0;
 				}
 				return this.asm_getactpal(this.aact[actnum].child, get_kind_pa);
 			}
