@@ -223,8 +223,8 @@ namespace evsavia
 			// The scale argument is overwritten here, so this always draws at full size; only rot
 			// takes effect.
 			scale=1.0f;
-			rotation = MathHelper.ToRadians((float)(rot));
-			spBatch.Draw(texture[SP_P], pos, rect, Color.White,rotation, (Vector2)origin , scale, effects, 0f);
+			rotation = MathHelper.ToRadians(rot);
+			spBatch.Draw(texture[SP_P], pos, rect, Color.White,rotation, origin, scale, effects, 0f);
 		}
 		void spr_moji_put(String str_str,int x,int y,int mojisuu)
 		{
