@@ -100,7 +100,7 @@ namespace evsavia
             // ゲームパッドの状態取得
             int KeyCode = 0;
 
-            KeyboardState KeyState = Keyboard.GetState(); ;
+            KeyboardState KeyState = Keyboard.GetState();
             if (KeyState.IsKeyDown(Keys.Escape))
             {
                 end_flg = 1;
@@ -169,356 +169,354 @@ namespace evsavia
             {
                 xna_workbuf[308] = 0;
             }
-                // Each button ORs all four pads, so any controller can drive the game and two pads
-                // holding one button still produce a single bit.
-                if (GP_State1.Buttons.Back == ButtonState.Pressed ||
-                    GP_State2.Buttons.Back == ButtonState.Pressed ||
-                    GP_State3.Buttons.Back == ButtonState.Pressed ||
-                    GP_State4.Buttons.Back == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x200;
-                }
-
-                if (GP_State1.Buttons.A == ButtonState.Pressed ||
-                    GP_State2.Buttons.A == ButtonState.Pressed ||
-                    GP_State3.Buttons.A == ButtonState.Pressed ||
-                    GP_State4.Buttons.A == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x010; // Z
-                }
-                if (GP_State1.Buttons.B == ButtonState.Pressed ||
-                    GP_State2.Buttons.B == ButtonState.Pressed ||
-                    GP_State3.Buttons.B == ButtonState.Pressed ||
-                    GP_State4.Buttons.B == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x020; // X
-                }
-
-
-                if (GP_State1.Buttons.Start == ButtonState.Pressed ||
-                    GP_State2.Buttons.Start == ButtonState.Pressed ||
-                    GP_State3.Buttons.Start == ButtonState.Pressed ||
-                    GP_State4.Buttons.Start == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x100; // エンター
-                }
-
-
-                if (GP_State1.Buttons.Y == ButtonState.Pressed ||
-                    GP_State2.Buttons.Y == ButtonState.Pressed ||
-                    GP_State3.Buttons.Y == ButtonState.Pressed ||
-                    GP_State4.Buttons.Y == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x080; // C
-                }
-                if (GP_State1.Buttons.X == ButtonState.Pressed ||
-                    GP_State2.Buttons.X == ButtonState.Pressed ||
-                    GP_State3.Buttons.X == ButtonState.Pressed ||
-                    GP_State4.Buttons.X == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x040; // D
-                }
-                if (GP_State1.Buttons.RightShoulder == ButtonState.Pressed ||
-                    GP_State2.Buttons.RightShoulder == ButtonState.Pressed ||
-                    GP_State3.Buttons.RightShoulder == ButtonState.Pressed ||
-                    GP_State4.Buttons.RightShoulder == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x2000; // r
-                }
+            // Each button ORs all four pads, so any controller can drive the game and two pads
+            // holding one button still produce a single bit.
+            if (GP_State1.Buttons.Back == ButtonState.Pressed ||
+                GP_State2.Buttons.Back == ButtonState.Pressed ||
+                GP_State3.Buttons.Back == ButtonState.Pressed ||
+                GP_State4.Buttons.Back == ButtonState.Pressed ||
+                false
+            )
             {
-                if (GP_State1.Buttons.LeftShoulder == ButtonState.Pressed ||
-                    GP_State2.Buttons.LeftShoulder == ButtonState.Pressed ||
-                    GP_State3.Buttons.LeftShoulder == ButtonState.Pressed ||
-                    GP_State4.Buttons.LeftShoulder == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x0400; // l
-                }
-                // Stick values start at 0 each frame. An axis with no deflection on any pad stays
-                // exactly 0.
-                float analog_x = 0;
-                float analog_y = 0;
-                float analog_right_x = 0;
-                float analog_right_y = 0;
+                D_Joy |= 0x200;
+            }
 
-                // Deflection flags for the left (333) and right (334) sticks, cleared each frame.
-                // They are set only when some pad reports a nonzero axis.
-                xna_workbuf[333] = 0;
-                xna_workbuf[334] = 0;
+            if (GP_State1.Buttons.A == ButtonState.Pressed ||
+                GP_State2.Buttons.A == ButtonState.Pressed ||
+                GP_State3.Buttons.A == ButtonState.Pressed ||
+                GP_State4.Buttons.A == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x010; // Z
+            }
+            if (GP_State1.Buttons.B == ButtonState.Pressed ||
+                GP_State2.Buttons.B == ButtonState.Pressed ||
+                GP_State3.Buttons.B == ButtonState.Pressed ||
+                GP_State4.Buttons.B == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x020; // X
+            }
 
-                if (GP_State1.Buttons.LeftStick == ButtonState.Pressed ||
-                    GP_State2.Buttons.LeftStick == ButtonState.Pressed ||
-                    GP_State3.Buttons.LeftStick == ButtonState.Pressed ||
-                    GP_State4.Buttons.LeftStick == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x4000; // left stick
-                }
-                if (GP_State1.Buttons.RightStick == ButtonState.Pressed ||
-                    GP_State2.Buttons.RightStick == ButtonState.Pressed ||
-                    GP_State3.Buttons.RightStick == ButtonState.Pressed ||
-                    GP_State4.Buttons.RightStick == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x8000; // right stick
-                }
 
-                // Each axis takes the first pad, in player order, whose value is nonzero. X and Y
-                // can therefore come from different pads when more than one is being pushed.
-                if (GP_State1.ThumbSticks.Left.X != 0) {
-                    xna_workbuf[333] = 1;
-                    analog_x = GP_State1.ThumbSticks.Left.X;
-                }
-                else if (GP_State2.ThumbSticks.Left.X != 0)
-                {
-                    xna_workbuf[333] = 1;
-                    analog_x = GP_State2.ThumbSticks.Left.X;
-                }
-                else if (GP_State3.ThumbSticks.Left.X != 0)
-                {
-                    xna_workbuf[333] = 1;
-                    analog_x = GP_State3.ThumbSticks.Left.X;
-                }
-                else if (GP_State4.ThumbSticks.Left.X != 0)
-                {
-                    xna_workbuf[333] = 1;
-                    analog_x = GP_State4.ThumbSticks.Left.X;
-                }
-                
+            if (GP_State1.Buttons.Start == ButtonState.Pressed ||
+                GP_State2.Buttons.Start == ButtonState.Pressed ||
+                GP_State3.Buttons.Start == ButtonState.Pressed ||
+                GP_State4.Buttons.Start == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x100; // エンター
+            }
 
-                if (GP_State1.ThumbSticks.Left.Y != 0) {
-                    xna_workbuf[333] = 1;
-                    analog_y = GP_State1.ThumbSticks.Left.Y;
-                }
-                else if (GP_State2.ThumbSticks.Left.Y != 0) {
-                    xna_workbuf[333] = 1;
-                    analog_y = GP_State2.ThumbSticks.Left.Y;
-                }
-                else if (GP_State3.ThumbSticks.Left.Y != 0) {
-                    xna_workbuf[333] = 1;
-                    analog_y = GP_State3.ThumbSticks.Left.Y;
-                }
-                else if (GP_State4.ThumbSticks.Left.Y != 0) {
-                    xna_workbuf[333] = 1;
-                    analog_y = GP_State4.ThumbSticks.Left.Y;
-                }
 
-                // The angle in xna_workbuf[331] is written only while the stick is deflected. When
-                // centred it keeps the last direction, so aiming persists after release.
-                if (xna_workbuf[333] == 1)
+            if (GP_State1.Buttons.Y == ButtonState.Pressed ||
+                GP_State2.Buttons.Y == ButtonState.Pressed ||
+                GP_State3.Buttons.Y == ButtonState.Pressed ||
+                GP_State4.Buttons.Y == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x080; // C
+            }
+            if (GP_State1.Buttons.X == ButtonState.Pressed ||
+                GP_State2.Buttons.X == ButtonState.Pressed ||
+                GP_State3.Buttons.X == ButtonState.Pressed ||
+                GP_State4.Buttons.X == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x040; // D
+            }
+            if (GP_State1.Buttons.RightShoulder == ButtonState.Pressed ||
+                GP_State2.Buttons.RightShoulder == ButtonState.Pressed ||
+                GP_State3.Buttons.RightShoulder == ButtonState.Pressed ||
+                GP_State4.Buttons.RightShoulder == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x2000; // r
+            }
+            if (GP_State1.Buttons.LeftShoulder == ButtonState.Pressed ||
+                GP_State2.Buttons.LeftShoulder == ButtonState.Pressed ||
+                GP_State3.Buttons.LeftShoulder == ButtonState.Pressed ||
+                GP_State4.Buttons.LeftShoulder == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x0400; // l
+            }
+            // Stick values start at 0 each frame. An axis with no deflection on any pad stays
+            // exactly 0.
+            float analog_x = 0;
+            float analog_y = 0;
+            float analog_right_x = 0;
+            float analog_right_y = 0;
+
+            // Deflection flags for the left (333) and right (334) sticks, cleared each frame.
+            // They are set only when some pad reports a nonzero axis.
+            xna_workbuf[333] = 0;
+            xna_workbuf[334] = 0;
+
+            if (GP_State1.Buttons.LeftStick == ButtonState.Pressed ||
+                GP_State2.Buttons.LeftStick == ButtonState.Pressed ||
+                GP_State3.Buttons.LeftStick == ButtonState.Pressed ||
+                GP_State4.Buttons.LeftStick == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x4000; // left stick
+            }
+            if (GP_State1.Buttons.RightStick == ButtonState.Pressed ||
+                GP_State2.Buttons.RightStick == ButtonState.Pressed ||
+                GP_State3.Buttons.RightStick == ButtonState.Pressed ||
+                GP_State4.Buttons.RightStick == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x8000; // right stick
+            }
+
+            // Each axis takes the first pad, in player order, whose value is nonzero. X and Y
+            // can therefore come from different pads when more than one is being pushed.
+            if (GP_State1.ThumbSticks.Left.X != 0) {
+                xna_workbuf[333] = 1;
+                analog_x = GP_State1.ThumbSticks.Left.X;
+            }
+            else if (GP_State2.ThumbSticks.Left.X != 0)
+            {
+                xna_workbuf[333] = 1;
+                analog_x = GP_State2.ThumbSticks.Left.X;
+            }
+            else if (GP_State3.ThumbSticks.Left.X != 0)
+            {
+                xna_workbuf[333] = 1;
+                analog_x = GP_State3.ThumbSticks.Left.X;
+            }
+            else if (GP_State4.ThumbSticks.Left.X != 0)
+            {
+                xna_workbuf[333] = 1;
+                analog_x = GP_State4.ThumbSticks.Left.X;
+            }
+            
+
+            if (GP_State1.ThumbSticks.Left.Y != 0) {
+                xna_workbuf[333] = 1;
+                analog_y = GP_State1.ThumbSticks.Left.Y;
+            }
+            else if (GP_State2.ThumbSticks.Left.Y != 0) {
+                xna_workbuf[333] = 1;
+                analog_y = GP_State2.ThumbSticks.Left.Y;
+            }
+            else if (GP_State3.ThumbSticks.Left.Y != 0) {
+                xna_workbuf[333] = 1;
+                analog_y = GP_State3.ThumbSticks.Left.Y;
+            }
+            else if (GP_State4.ThumbSticks.Left.Y != 0) {
+                xna_workbuf[333] = 1;
+                analog_y = GP_State4.ThumbSticks.Left.Y;
+            }
+
+            // The angle in xna_workbuf[331] is written only while the stick is deflected. When
+            // centred it keeps the last direction, so aiming persists after release.
+            if (xna_workbuf[333] == 1)
+            {
+                // Converts to whole degrees measured clockwise in screen terms. Right gives
+                // 360 (0→360), down gives 90 (-90→270→90), left gives 180, up gives 270
+                // (90→270). The cast truncates toward zero, so a stick just below right yields
+                // 0 and just above yields 359. The full range is 0 to 360.
+                double at = Math.Atan2(analog_y, analog_x);
+                Double at2 = at * 180.0 / Math.PI;
+                int at3 = 0;
+                // Negative Atan2 results (stick pointing down) are wrapped into 0..359 before
+                // the direction is flipped by 360 - at3.
+                if (analog_y < 0)
                 {
-                    // Converts to whole degrees measured clockwise in screen terms. Right gives
-                    // 360 (0→360), down gives 90 (-90→270→90), left gives 180, up gives 270
-                    // (90→270). The cast truncates toward zero, so a stick just below right yields
-                    // 0 and just above yields 359. The full range is 0 to 360.
-                    double at = System.Math.Atan2(analog_y, analog_x);
-                    Double at2 = at * 180.0 / Math.PI;
-                    int at3 = 0;
-                    // Negative Atan2 results (stick pointing down) are wrapped into 0..359 before
-                    // the direction is flipped by 360 - at3.
-                    if (analog_y < 0)
-                    {
-                        at3 = 360 + (int)at2;
-                    }
-                    else
-                    {
-                        at3 = (int)at2;
-                    }
-                    at3 = 360 - at3;
-                    xna_workbuf[331] = at3;
+                    at3 = 360 + (int)at2;
                 }
-
-                if (GP_State1.ThumbSticks.Right.X != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_x = GP_State1.ThumbSticks.Right.X;
-                }
-                else if (GP_State2.ThumbSticks.Right.X != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_x = GP_State2.ThumbSticks.Right.X;
-                }
-                else if (GP_State3.ThumbSticks.Right.X != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_x = GP_State3.ThumbSticks.Right.X;
-                }
-                else if (GP_State4.ThumbSticks.Right.X != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_x = GP_State4.ThumbSticks.Right.X;
-                }
-                
-                if (GP_State1.ThumbSticks.Right.Y != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_y = GP_State1.ThumbSticks.Right.Y;
-                }
-                else if (GP_State2.ThumbSticks.Right.Y != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_y = GP_State2.ThumbSticks.Right.Y;
-                }
-                else if (GP_State3.ThumbSticks.Right.Y != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_y = GP_State3.ThumbSticks.Right.Y;
-                }
-                else if (GP_State4.ThumbSticks.Right.Y != 0) {
-                    xna_workbuf[334] = 1;
-                    analog_right_y = GP_State4.ThumbSticks.Right.Y;
-                }
-
-                // Same conversion as the left stick. The result goes to xna_workbuf[332] and
-                // likewise survives while the right stick is centred.
-                if (xna_workbuf[334] == 1)
+                else
                 {
-                    double at = System.Math.Atan2(analog_right_y, analog_right_x);
-                    Double at2 = at * 180.0 / Math.PI;
-                    int at3 = 0;
-                    if (analog_right_y < 0)
-                    {
-                        at3 = 360 + (int)at2;
-                    }
-                    else
-                    {
-                        at3 = (int)at2;
-                    }
-                    at3 = 360 - at3;
-                    xna_workbuf[332] = at3;
+                    at3 = (int)at2;
                 }
+                at3 = 360 - at3;
+                xna_workbuf[331] = at3;
+            }
 
-                // Any nonzero trigger pressure counts as a press. A lightly resting finger sets
-                // the bit as well.
-                if (GP_State1.Triggers.Left != 0 ||
-                    GP_State2.Triggers.Left != 0 ||
-                    GP_State3.Triggers.Left != 0 ||
-                    GP_State4.Triggers.Left != 0 ||
-                    false
-                )
+            if (GP_State1.ThumbSticks.Right.X != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_x = GP_State1.ThumbSticks.Right.X;
+            }
+            else if (GP_State2.ThumbSticks.Right.X != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_x = GP_State2.ThumbSticks.Right.X;
+            }
+            else if (GP_State3.ThumbSticks.Right.X != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_x = GP_State3.ThumbSticks.Right.X;
+            }
+            else if (GP_State4.ThumbSticks.Right.X != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_x = GP_State4.ThumbSticks.Right.X;
+            }
+            
+            if (GP_State1.ThumbSticks.Right.Y != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_y = GP_State1.ThumbSticks.Right.Y;
+            }
+            else if (GP_State2.ThumbSticks.Right.Y != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_y = GP_State2.ThumbSticks.Right.Y;
+            }
+            else if (GP_State3.ThumbSticks.Right.Y != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_y = GP_State3.ThumbSticks.Right.Y;
+            }
+            else if (GP_State4.ThumbSticks.Right.Y != 0) {
+                xna_workbuf[334] = 1;
+                analog_right_y = GP_State4.ThumbSticks.Right.Y;
+            }
+
+            // Same conversion as the left stick. The result goes to xna_workbuf[332] and
+            // likewise survives while the right stick is centred.
+            if (xna_workbuf[334] == 1)
+            {
+                double at = Math.Atan2(analog_right_y, analog_right_x);
+                Double at2 = at * 180.0 / Math.PI;
+                int at3 = 0;
+                if (analog_right_y < 0)
                 {
-                    D_Joy |= 0x800; // trigger_L
+                    at3 = 360 + (int)at2;
                 }
-
-                if (GP_State1.Triggers.Right != 0 ||
-                    GP_State2.Triggers.Right != 0 ||
-                    GP_State3.Triggers.Right != 0 ||
-                    GP_State4.Triggers.Right != 0 ||
-                    false
-                )
+                else
                 {
-                    D_Joy |= 0x1000; // trigger_R
+                    at3 = (int)at2;
                 }
+                at3 = 360 - at3;
+                xna_workbuf[332] = at3;
+            }
 
-                // 方向キー
-                if (GP_State1.DPad.Left == ButtonState.Pressed ||
-                    GP_State2.DPad.Left == ButtonState.Pressed ||
-                    GP_State3.DPad.Left == ButtonState.Pressed ||
-                    GP_State4.DPad.Left == ButtonState.Pressed ||
-                    false
-                )
+            // Any nonzero trigger pressure counts as a press. A lightly resting finger sets
+            // the bit as well.
+            if (GP_State1.Triggers.Left != 0 ||
+                GP_State2.Triggers.Left != 0 ||
+                GP_State3.Triggers.Left != 0 ||
+                GP_State4.Triggers.Left != 0 ||
+                false
+            )
+            {
+                D_Joy |= 0x800; // trigger_L
+            }
+
+            if (GP_State1.Triggers.Right != 0 ||
+                GP_State2.Triggers.Right != 0 ||
+                GP_State3.Triggers.Right != 0 ||
+                GP_State4.Triggers.Right != 0 ||
+                false
+            )
+            {
+                D_Joy |= 0x1000; // trigger_R
+            }
+
+            // 方向キー
+            if (GP_State1.DPad.Left == ButtonState.Pressed ||
+                GP_State2.DPad.Left == ButtonState.Pressed ||
+                GP_State3.DPad.Left == ButtonState.Pressed ||
+                GP_State4.DPad.Left == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x001; // ←
+            }
+
+            if (GP_State1.DPad.Right == ButtonState.Pressed ||
+                GP_State2.DPad.Right == ButtonState.Pressed ||
+                GP_State3.DPad.Right == ButtonState.Pressed ||
+                GP_State4.DPad.Right == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x004; // →
+            }
+
+            if (GP_State1.DPad.Up == ButtonState.Pressed ||
+                GP_State2.DPad.Up == ButtonState.Pressed ||
+                GP_State3.DPad.Up == ButtonState.Pressed ||
+                GP_State4.DPad.Up == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x002; // ↑
+            }
+
+            if (GP_State1.DPad.Down == ButtonState.Pressed ||
+                GP_State2.DPad.Down == ButtonState.Pressed ||
+                GP_State3.DPad.Down == ButtonState.Pressed ||
+                GP_State4.DPad.Down == ButtonState.Pressed ||
+                false
+            )
+            {
+                D_Joy |= 0x008; // ↓
+            }
+
+            prevGPState1 = GP_State1;
+            prevGPState2 = GP_State2;
+            prevGPState3 = GP_State3;
+            prevGPState4 = GP_State4;
+
+            // Keyboard and pad bits are merged, so every consumer below sees one device. Cont
+            // is the held state.
+            Joy = D_Joy | KeyCode;
+            Cont = Joy;
+            // Trg holds bits that are down now but were up last frame, the press edge. XOR
+            // gives the changed bits and AND keeps only the newly set ones.
+            Trg = Joy ^ Back_key;
+            Trg &= Joy;
+            // Any change in the held set, or no input at all, restarts the repeat timer.
+            // keyRep then reports the whole held set once.
+            if (Cont == 0 || Cont != Back_key)
+            {
+                keyRepWk = 0;
+                keyRep = Cont;
+            }
+            else
+            {
+                // Holding the same combination unchanged, keyRep stays 0 for frames 1 to 16.
+                // On frame 17 the counter is stepped back to 16, so from then on keyRep
+                // repeats the held bits every frame.
+                keyRepWk++;
+                if (keyRepWk > 16)
                 {
-                    D_Joy |= 0x001; // ←
-                }
-
-                if (GP_State1.DPad.Right == ButtonState.Pressed ||
-                    GP_State2.DPad.Right == ButtonState.Pressed ||
-                    GP_State3.DPad.Right == ButtonState.Pressed ||
-                    GP_State4.DPad.Right == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x004; // →
-                }
-
-                if (GP_State1.DPad.Up == ButtonState.Pressed ||
-                    GP_State2.DPad.Up == ButtonState.Pressed ||
-                    GP_State3.DPad.Up == ButtonState.Pressed ||
-                    GP_State4.DPad.Up == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x002; // ↑
-                }
-
-                if (GP_State1.DPad.Down == ButtonState.Pressed ||
-                    GP_State2.DPad.Down == ButtonState.Pressed ||
-                    GP_State3.DPad.Down == ButtonState.Pressed ||
-                    GP_State4.DPad.Down == ButtonState.Pressed ||
-                    false
-                )
-                {
-                    D_Joy |= 0x008; // ↓
-                }
-
-                prevGPState1 = GP_State1;
-                prevGPState2 = GP_State2;
-                prevGPState3 = GP_State3;
-                prevGPState4 = GP_State4;
-
-                // Keyboard and pad bits are merged, so every consumer below sees one device. Cont
-                // is the held state.
-                Joy = D_Joy | KeyCode;
-                Cont = Joy;
-                // Trg holds bits that are down now but were up last frame, the press edge. XOR
-                // gives the changed bits and AND keeps only the newly set ones.
-                Trg = (Int32)Joy ^ Back_key;
-                Trg &= Joy;
-                // Any change in the held set, or no input at all, restarts the repeat timer.
-                // keyRep then reports the whole held set once.
-                if (Cont == 0 || Cont != Back_key)
-                {
-                    keyRepWk = 0;
+                    keyRepWk -= 1;
                     keyRep = Cont;
                 }
                 else
                 {
-                    // Holding the same combination unchanged, keyRep stays 0 for frames 1 to 16.
-                    // On frame 17 the counter is stepped back to 16, so from then on keyRep
-                    // repeats the held bits every frame.
-                    keyRepWk++;
-                    if (keyRepWk > 16)
-                    {
-                        keyRepWk -= 1;
-                        keyRep = Cont;
-                    }
-                    else
-                    {
-                        keyRep = 0;
-                    }
+                    keyRep = 0;
                 }
-                // Back_key must be updated after Trg and the repeat test, because both compare
-                // against the previous frame.
-                Back_key = Joy;
-                // Guarantees that a fresh press shows up in keyRep on its first frame, whatever
-                // state the repeat timer is in.
-                keyRep |= Trg;
-
-                // Logic runs before sound. Effects requested during act_main are played and then
-                // cleared in the same frame, so a request lasts one frame only.
-                act_main();
-                // meirei2 10000 asks for every actor to restart from the root actor at word 0.
-                if (act_shokika_flag == 1)
-                {
-                    act_shokika_flag = 0;
-                    act_shokika();
-                }
-                game_main();
-                se_play_go();
-                se_clear();
-
-                base.Update(gameTime);
             }
+            // Back_key must be updated after Trg and the repeat test, because both compare
+            // against the previous frame.
+            Back_key = Joy;
+            // Guarantees that a fresh press shows up in keyRep on its first frame, whatever
+            // state the repeat timer is in.
+            keyRep |= Trg;
+
+            // Logic runs before sound. Effects requested during act_main are played and then
+            // cleared in the same frame, so a request lasts one frame only.
+            act_main();
+            // meirei2 10000 asks for every actor to restart from the root actor at word 0.
+            if (act_shokika_flag == 1)
+            {
+                act_shokika_flag = 0;
+                act_shokika();
+            }
+            game_main();
+            se_play_go();
+            se_clear();
+
+            base.Update(gameTime);
         }
 
         /// <summary>
@@ -551,9 +549,9 @@ namespace evsavia
             // the result.
             retArea = new Rectangle(
                 vport.X,
-                graphics.GraphicsDevice.Viewport.Y,
-                graphics.GraphicsDevice.Viewport.Width,
-                graphics.GraphicsDevice.Viewport.Height
+                vport.Y,
+                vport.Width,
+                vport.Height
                 );
             return retArea;
         }
