@@ -5,7 +5,7 @@ using static evsavia.Tests.TestGame;
 
 namespace evsavia.Tests
 {
-    public class WiringTests
+    public class GameLoopTests
     {
         [Fact]
         public void TitleIsDrawnAndTheCursorMoves()
